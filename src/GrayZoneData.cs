@@ -398,7 +398,7 @@ namespace ChromatixCommon
             // edge j is at 0.02 * j.
             double delta = (maxval - minval) / m_refPoints.NumGridPoints;
             m_RG_BGGrid[0] = minval;
-            for (i = 1; i < m_refPoints.NumGridPoints; i++)
+            for (i = 1; i <= m_refPoints.NumGridPoints; i++)
             {
                 m_RG_BGGrid[i] = m_RG_BGGrid[i - 1] + delta;
             }
@@ -431,10 +431,10 @@ namespace ChromatixCommon
                 {
                     for (j = 0; j < m_refPoints.NumGridPoints; j++)
                     {
-                        // Finds the first edge pair whose upper edge is not below the value. The
-                        // value then snaps to whichever edge is nearer, and an exact tie goes to j
-                        // + 1.
-                        if (m_RG_BGGrid[j] * (rg - m_RG_BGGrid[j + 1]) <= 0)
+                        // Finds the edge pair around the value. The value then snaps to whichever
+                        // edge is nearer, and an exact tie goes to j + 1, but never past the last
+                        // cell.
+                        if ((rg - m_RG_BGGrid[j]) * (rg - m_RG_BGGrid[j + 1]) <= 0)
                         {
                             if ((rg - m_RG_BGGrid[j]) < (m_RG_BGGrid[j + 1] - rg))
                             {
@@ -443,7 +443,7 @@ namespace ChromatixCommon
                             }
                             else
                             {
-                                m_RGGrid[i] = j + 1;
+                                m_RGGrid[i] = Math.Min(j + 1, m_refPoints.NumGridPoints - 1);
                                 break;
                             }
                         }
@@ -463,7 +463,7 @@ namespace ChromatixCommon
                 {
                     for (j = 0; j < m_refPoints.NumGridPoints; j++)
                     {
-                        if (m_RG_BGGrid[j] * (bg - m_RG_BGGrid[j + 1]) <= 0)
+                        if ((bg - m_RG_BGGrid[j]) * (bg - m_RG_BGGrid[j + 1]) <= 0)
                         {
                             if ((bg - m_RG_BGGrid[j]) < (m_RG_BGGrid[j + 1] - bg))
                             {
@@ -472,7 +472,7 @@ namespace ChromatixCommon
                             }
                             else
                             {
-                                m_BGGrid[i] = j + 1;
+                                m_BGGrid[i] = Math.Min(j + 1, m_refPoints.NumGridPoints - 1);
                                 break;
                             }
                         }

@@ -95,6 +95,29 @@ public class GrayZoneDataTests
         Assert.Equal(new[] { 0.2, 2.2, 100 }, new[] { copy.ReferencePoints.Min, copy.ReferencePoints.Max, copy.ReferencePoints.NumGridPoints });
     }
 
+    [Theory]
+    [InlineData(0.0, 2.0, 100)]  // Min 0
+    [InlineData(0.2, 1.2, 50)]   // Horizon's R/G 1.30 is above Max
+    [InlineData(0.2, 1.32, 50)]  // Horizon's R/G 1.30 is inside the last cell
+    [InlineData(0.2, 1.302, 100)] // ... and nearer its top edge, so it snaps to the top
+    public void CornersStayNearTheirReferencePointsOnAnyGrid(double min, double max, int numGridPoints)
+    {
+        var zone = new GrayZoneData(new ReferencePoints(Sample, min, max, numGridPoints));
+        double cell = (max - min) / numGridPoints;
+        // For each corner in GetGrayZonePoints order: the reference points it is built from (the
+        // midpoint of the two, held within the grid) and its width.
+        int[] from1 = { 1, 1, 1, 2, 2, 3, 3, 3, 3, 4, 4, 4, 6, 6, 6, 5, 5, 7, 7, 8, 8, 8 };
+        int[] from2 = { 1, 1, 1, 2, 2, 3, 3, 5, 5, 4, 4, 4, 6, 6, 6, 7, 7, 8, 8, 8, 8, 8 };
+        double[] width = { 256, 248, 248, 256, 248, 256, 248, 256, 248, 256, 256, 256, 256, 256, 256, 256, 100, 256, 100, 256, 100, 256 };
+        PointD[] corners = zone.GetGrayZonePoints();
+        for (int i = 0; i < corners.Length; i++)
+        {
+            var source = new PointD(Math.Min(max, (Sample[from1[i]].X + Sample[from2[i]].X) / 2), (Sample[from1[i]].Y + Sample[from2[i]].Y) / 2);
+            double distance = Distance(corners[i], source) / cell;
+            Assert.True(distance <= Math.Sqrt(width[i]) + 2, "corner " + i + " lies " + distance + " cells from its reference point");
+        }
+    }
+
     public static double Distance(PointD a, PointD b)
     {
         return Math.Sqrt((a.X - b.X) * (a.X - b.X) + (a.Y - b.Y) * (a.Y - b.Y));
