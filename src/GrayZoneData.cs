@@ -222,7 +222,8 @@ namespace ChromatixCommon
                         // The previous clip is kept and restored after drawing, so painting
                         // outside this area is not affected.
                         Region currentClip = args.ChartGraphics.Graphics.Clip;
-                        args.ChartGraphics.Graphics.Clip = new Region(rect);
+                        Region areaClip = new Region(rect);
+                        args.ChartGraphics.Graphics.Clip = areaClip;
 
                         // daylight
                         PointF[] daylightPoints = { point2, point13, point15, point17, point19, point21, point11, point12, point22, point20, point18, point16, point14, point3 };
@@ -248,6 +249,9 @@ namespace ChromatixCommon
                         FillClosedCurve(args.ChartGraphics.Graphics, solidBrush, horizonPoints);
 
                         args.ChartGraphics.Graphics.Clip = currentClip;
+                        areaClip.Dispose();
+                        currentClip.Dispose();
+                        solidBrush.Dispose();
                     }
                 }
                 catch (Exception ex)
@@ -589,7 +593,7 @@ namespace ChromatixCommon
                         lineData[i - (int)r1, 0] = i;
                         lineData[i - (int)r1, 1] = (int)(slope * (i - r1) + b1 + 0.5);
                     }
-                    numLineData = (int)(r2 - r1) + 1;
+                    numLineData = (int)r2 - (int)r1 + 1;
                 }
                 else
                 {
@@ -598,7 +602,7 @@ namespace ChromatixCommon
                         lineData[(int)r1 - i, 0] = i;
                         lineData[(int)r1 - i, 1] = (int)(slope * (i - r1) + b1 + 0.5);
                     }
-                    numLineData = (int)(r1 - r2) + 1;
+                    numLineData = (int)r1 - (int)r2 + 1;
                 }
             }
             else
@@ -618,7 +622,7 @@ namespace ChromatixCommon
                         lineData[i - (int)b1, 0] = (int)(slope * (i - b1) + r1 + 0.5);
                         lineData[i - (int)b1, 1] = i;
                     }
-                    numLineData = (int)(b2 - b1) + 1;
+                    numLineData = (int)b2 - (int)b1 + 1;
                 }
                 else
                 {
@@ -627,7 +631,7 @@ namespace ChromatixCommon
                         lineData[(int)b1 - i, 0] = (int)(slope * (i - b1) + r1 + 0.5);
                         lineData[(int)b1 - i, 1] = i;
                     }
-                    numLineData = (int)(b1 - b2) + 1;
+                    numLineData = (int)b1 - (int)b2 + 1;
                 }
             }
         }
