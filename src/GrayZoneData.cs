@@ -157,7 +157,7 @@ namespace ChromatixCommon
             float x = (float)g.GetPositionFromAxis(name, AxisName.X, p.X);
             float y = (float)g.GetPositionFromAxis(name, AxisName.Y, p.Y);
 
-            return g.GetAbsolutePoint(new PointF((float)x, (float)y));
+            return g.GetAbsolutePoint(new PointF(x, y));
         }
 
         public void Plot(ChartPaintEventArgs args)
@@ -210,14 +210,14 @@ namespace ChromatixCommon
                         PointF point20 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_FLeft);
                         PointF point21 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_HRight);
                         PointF point22 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_HLeft);
-                        System.Drawing.Brush solidBrush = new System.Drawing.SolidBrush(WPFUtilities.QCColorToDrawingColor(COLOR));
+                        Brush solidBrush = new SolidBrush(WPFUtilities.QCColorToDrawingColor(COLOR));
                         // Position is in percent of the chart size, so it is scaled to pixels to
                         // build the clip rectangle for this area.
                         int x = (int)(args.Chart.Width * args.Position.X / 100f);
                         int y = (int)(args.Chart.Height * args.Position.Y / 100f);
                         int w = (int)(args.Chart.Width * args.Position.Width / 100f);
                         int h = (int)(args.Chart.Height * args.Position.Height / 100f);
-                        System.Drawing.Rectangle rect = new System.Drawing.Rectangle(x, y, w, h);
+                        Rectangle rect = new Rectangle(x, y, w, h);
 
                         // The previous clip is kept and restored after drawing, so painting
                         // outside this area is not affected.
@@ -766,9 +766,9 @@ namespace ChromatixCommon
                 // distance of exactly |dist|. For example, m = 1 and dist = 0.32 give an X step of
                 // ≈ 0.226.
                 slope = -1 / slope;
-                p1.X = p1X + (double)(dist / Math.Sqrt(1 + Math.Pow(slope, 2)));
+                p1.X = p1X + dist / Math.Sqrt(1 + Math.Pow(slope, 2));
                 p1.Y = slope * (p1.X - p1X) + p1Y;
-                p2.X = p2X + (double)(dist / Math.Sqrt(1 + Math.Pow(slope, 2)));
+                p2.X = p2X + dist / Math.Sqrt(1 + Math.Pow(slope, 2));
                 p2.Y = slope * (p2.X - p2X) + p2Y;
             }
         }
@@ -796,7 +796,7 @@ namespace ChromatixCommon
             {
                 double slope = (p2.Y - p1.Y) / (p2.X - p1.X);
                 slope = -1 / slope;
-                p3.X = m_X + (double)(dist / Math.Sqrt(1 + Math.Pow(slope, 2)));
+                p3.X = m_X + dist / Math.Sqrt(1 + Math.Pow(slope, 2));
                 p3.Y = slope * (p3.X - m_X) + m_Y;
             }
         }
