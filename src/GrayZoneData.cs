@@ -188,28 +188,28 @@ namespace ChromatixCommon
                         area.AxisX.Maximum = maxX;
                         area.AxisY.Maximum = maxY;
 
-                        PointF point1 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D75Top);
-                        PointF point2 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D75Right);
-                        PointF point3 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D75Left);
-                        PointF point4 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_CWTop);
-                        PointF point5 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_CWRight);
-                        PointF point6 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_CWLeft);
-                        PointF point7 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_TL84Top);
-                        PointF point8 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_TL84Right);
-                        PointF point9 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_TL84Left);
-                        PointF point10 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_HTop);
-                        PointF point11 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_HRight);
-                        PointF point12 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_HLeft);
-                        PointF point13 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D65Right);
-                        PointF point14 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D65Left);
-                        PointF point15 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50Right);
-                        PointF point16 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50Left);
-                        PointF point17 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50FRight);
-                        PointF point18 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50FLeft);
-                        PointF point19 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_FRight);
-                        PointF point20 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_FLeft);
-                        PointF point21 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_HRight);
-                        PointF point22 = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_HLeft);
+                        PointF d75Top = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D75Top);
+                        PointF d75Right = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D75Right);
+                        PointF d75Left = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D75Left);
+                        PointF cwTop = GetAbsolutePoint(area.Name, args.ChartGraphics, m_CWTop);
+                        PointF cwRight = GetAbsolutePoint(area.Name, args.ChartGraphics, m_CWRight);
+                        PointF cwLeft = GetAbsolutePoint(area.Name, args.ChartGraphics, m_CWLeft);
+                        PointF tl84Top = GetAbsolutePoint(area.Name, args.ChartGraphics, m_TL84Top);
+                        PointF tl84Right = GetAbsolutePoint(area.Name, args.ChartGraphics, m_TL84Right);
+                        PointF tl84Left = GetAbsolutePoint(area.Name, args.ChartGraphics, m_TL84Left);
+                        PointF hTop = GetAbsolutePoint(area.Name, args.ChartGraphics, m_HTop);
+                        PointF hRight = GetAbsolutePoint(area.Name, args.ChartGraphics, m_HRight);
+                        PointF hLeft = GetAbsolutePoint(area.Name, args.ChartGraphics, m_HLeft);
+                        PointF d65Right = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D65Right);
+                        PointF d65Left = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D65Left);
+                        PointF d50Right = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50Right);
+                        PointF d50Left = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50Left);
+                        PointF d50FRight = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50FRight);
+                        PointF d50FLeft = GetAbsolutePoint(area.Name, args.ChartGraphics, m_D50FLeft);
+                        PointF aFRight = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_FRight);
+                        PointF aFLeft = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_FLeft);
+                        PointF aHRight = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_HRight);
+                        PointF aHLeft = GetAbsolutePoint(area.Name, args.ChartGraphics, m_A_HLeft);
                         Brush solidBrush = new SolidBrush(WPFUtilities.QCColorToDrawingColor(COLOR));
                         // Position is in percent of the chart size, so it is scaled to pixels to
                         // build the clip rectangle for this area.
@@ -226,26 +226,26 @@ namespace ChromatixCommon
                         args.ChartGraphics.Graphics.Clip = areaClip;
 
                         // daylight
-                        PointF[] daylightPoints = { point2, point13, point15, point17, point19, point21, point11, point12, point22, point20, point18, point16, point14, point3 };
+                        PointF[] daylightPoints = { d75Right, d65Right, d50Right, d50FRight, aFRight, aHRight, hRight, hLeft, aHLeft, aFLeft, d50FLeft, d50Left, d65Left, d75Left };
                         FillPolygon(args.ChartGraphics.Graphics, solidBrush, daylightPoints);
 
                         // misleading color
-                        PointF[] misleadPoints1 = { point8, point5, point6, point9 };
+                        PointF[] misleadPoints1 = { tl84Right, cwRight, cwLeft, tl84Left };
                         FillPolygon(args.ChartGraphics.Graphics, solidBrush, misleadPoints1);
 
                         // TL84
-                        PointF[] tl84Points = { point8, point7, point9 };
+                        PointF[] tl84Points = { tl84Right, tl84Top, tl84Left };
                         // Each cap is a closed curve through the right corner, the apex and the
                         // left corner, which rounds off the end of the band.
                         FillClosedCurve(args.ChartGraphics.Graphics, solidBrush, tl84Points);
                         // CW
-                        PointF[] cwPoints = { point5, point4, point6 };
+                        PointF[] cwPoints = { cwRight, cwTop, cwLeft };
                         FillClosedCurve(args.ChartGraphics.Graphics, solidBrush, cwPoints);
                         // Daylight
-                        PointF[] d75Points = { point2, point1, point3 };
+                        PointF[] d75Points = { d75Right, d75Top, d75Left };
                         FillClosedCurve(args.ChartGraphics.Graphics, solidBrush, d75Points);
                         // horizon
-                        PointF[] horizonPoints = { point11, point10, point12 };
+                        PointF[] horizonPoints = { hRight, hTop, hLeft };
                         FillClosedCurve(args.ChartGraphics.Graphics, solidBrush, horizonPoints);
 
                         args.ChartGraphics.Graphics.Clip = currentClip;
