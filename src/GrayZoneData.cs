@@ -729,19 +729,19 @@ namespace ChromatixCommon
         /// It then moves both ends by dist along the segment's perpendicular. The sign of dist
         /// chooses the side, which is set by the direction of x.
         /// </summary>
-        private void GetParallelLineCoords(int[,] lineData, ref int numLineData, double[] m_RG_BGGrid, double dist, ref PointD p1, ref PointD p2)
+        private void GetParallelLineCoords(int[,] lineData, ref int numLineData, double[] rgBgGrid, double dist, ref PointD p1, ref PointD p2)
         {
             int ix, iy;
             double p1X, p1Y, p2X, p2Y;
 
             ix = lineData[0, 0];
             iy = lineData[0, 1];
-            p1X = 0.5 * (m_RG_BGGrid[ix] + m_RG_BGGrid[ix + 1]);
-            p1Y = 0.5 * (m_RG_BGGrid[iy] + m_RG_BGGrid[iy + 1]);
+            p1X = 0.5 * (rgBgGrid[ix] + rgBgGrid[ix + 1]);
+            p1Y = 0.5 * (rgBgGrid[iy] + rgBgGrid[iy + 1]);
             ix = lineData[numLineData - 1, 0];
             iy = lineData[numLineData - 1, 1];
-            p2X = 0.5 * (m_RG_BGGrid[ix] + m_RG_BGGrid[ix + 1]);
-            p2Y = 0.5 * (m_RG_BGGrid[iy] + m_RG_BGGrid[iy + 1]);
+            p2X = 0.5 * (rgBgGrid[ix] + rgBgGrid[ix + 1]);
+            p2Y = 0.5 * (rgBgGrid[iy] + rgBgGrid[iy + 1]);
 
             // A vertical segment shifts in X and a horizontal one shifts in Y. This avoids
             // dividing by zero when forming the perpendicular slope.
@@ -779,25 +779,25 @@ namespace ChromatixCommon
         /// </summary>
         private void GetClosedCurveCoords(PointD p1, PointD p2, double dist, ref PointD p3)
         {
-            double m_X = (p1.X + p2.X) / 2;
-            double m_Y = (p1.Y + p2.Y) / 2;
+            double midX = (p1.X + p2.X) / 2;
+            double midY = (p1.Y + p2.Y) / 2;
 
             if (p2.X == p1.X)
             {
-                p3.X = m_X + dist;
-                p3.Y = m_Y;
+                p3.X = midX + dist;
+                p3.Y = midY;
             }
             else if (p2.Y == p1.Y)
             {
-                p3.X = m_X;
-                p3.Y = m_Y + dist;
+                p3.X = midX;
+                p3.Y = midY + dist;
             }
             else
             {
                 double slope = (p2.Y - p1.Y) / (p2.X - p1.X);
                 slope = -1 / slope;
-                p3.X = m_X + dist / Math.Sqrt(1 + Math.Pow(slope, 2));
-                p3.Y = slope * (p3.X - m_X) + m_Y;
+                p3.X = midX + dist / Math.Sqrt(1 + Math.Pow(slope, 2));
+                p3.Y = slope * (p3.X - midX) + midY;
             }
         }
 
