@@ -87,8 +87,8 @@ public class GrayZoneDataTests
         var copy = (GrayZoneData)formatter.Deserialize(stream);
 
         Assert.Equal(zone.GetGrayZonePoints(), copy.GetGrayZonePoints());
-        Assert.Equal(10, copy.ReferencePoints.Count);
-        for (int i = 0; i < 10; i++)
+        Assert.Equal(Sample.Length, copy.ReferencePoints.Count);
+        for (int i = 0; i < Sample.Length; i++)
         {
             Assert.Equal(Sample[i], copy.ReferencePoints[i]);
         }

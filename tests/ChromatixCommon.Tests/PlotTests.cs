@@ -39,8 +39,8 @@ public class PlotTests
         Assert.Equal(d75Top.Y, y.Maximum, 6);
         // D65, inside the daylight band, is painted; the top right corner, far from the zone, is not.
         PointD d65 = GrayZoneDataTests.Sample[2];
-        int px = (int)((d65.X - x.Minimum) / (x.Maximum - x.Minimum) * 200);
-        int py = (int)((y.Maximum - d65.Y) / (y.Maximum - y.Minimum) * 200);
+        int px = (int)((d65.X - x.Minimum) / (x.Maximum - x.Minimum) * chart.Width);
+        int py = (int)((y.Maximum - d65.Y) / (y.Maximum - y.Minimum) * chart.Height);
         Assert.NotEqual(Color.White.ToArgb(), bitmap.GetPixel(px, py).ToArgb());
         Assert.Equal(Color.White.ToArgb(), bitmap.GetPixel(195, 5).ToArgb());
     }
