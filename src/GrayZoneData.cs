@@ -230,8 +230,8 @@ namespace ChromatixCommon
                         FillPolygon(args.ChartGraphics.Graphics, solidBrush, daylightPoints);
 
                         // misleading color
-                        PointF[] misleadPoints1 = { tl84Right, cwRight, cwLeft, tl84Left };
-                        FillPolygon(args.ChartGraphics.Graphics, solidBrush, misleadPoints1);
+                        PointF[] misleadPoints = { tl84Right, cwRight, cwLeft, tl84Left };
+                        FillPolygon(args.ChartGraphics.Graphics, solidBrush, misleadPoints);
 
                         // TL84
                         PointF[] tl84Points = { tl84Right, tl84Top, tl84Left };
